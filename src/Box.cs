@@ -19,7 +19,7 @@ public class Box : MonoBehaviour {
 	public void OnMouseUp ()
 	{
 		
-		if (GameController.gs == GameController.GameState.PLAY && !GameController.moveObj) {
+		if (GameController.gs == GameController.GameStage.playing && !GameController.moveObj) {
 			sp1.sprite = mo;
 			
 			// Below 100 opened boxes the item is granted at once. From 100 on, the item is only
@@ -116,7 +116,7 @@ public class Box : MonoBehaviour {
 
 	void OnMouseDown ()
 	{
-		if (GameController.gs == GameController.GameState.PLAY && !GameController.moveObj) {
+		if (GameController.gs == GameController.GameStage.playing && !GameController.moveObj) {
 			
 			GameController.gc.DontShowCQ ();  
 			GameController.gc.DontShowTable ();

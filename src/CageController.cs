@@ -84,7 +84,7 @@ public class CageController : FarmObject
 
     public void OnMouseDown()
     {
-        if (GameController.gs == GameController.GameState.PLAY)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             GameController.gc.DontShowCQ();
             GameController.gc.DontShowTable();
@@ -103,7 +103,7 @@ public class CageController : FarmObject
     }
     public void OnMouseUp()
     {
-        if (GameController.gs == GameController.GameState.PLAY)
+        if (GameController.gs == GameController.GameStage.playing)
         {
 			if (!isDrag) {
 				GameController.gc.ShowCQ (GameController.gc.cqCage, gameObject, 1, 1);
@@ -192,7 +192,7 @@ public class CageController : FarmObject
 
     public void OnMouseDrag()
     {
-        if (GameController.gs == GameController.GameState.PLAY)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (GameController.moveObj == true)
             {

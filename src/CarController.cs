@@ -156,7 +156,7 @@ public class CarController : MonoBehaviour
 
     void OnMouseDown()
     {
-        if (GameController.gs == GameController.GameState.PLAY)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (!GameController.moveObj)
             {
@@ -170,7 +170,7 @@ public class CarController : MonoBehaviour
 
     public void OnMouseUp()
     {
-        if (GameController.gs == GameController.GameState.PLAY)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (!GameController.moveObj)
             {

@@ -67,7 +67,7 @@ public class CaveController : FarmObject {
 	
 	void OnMouseUp(){
 		
-		if (GameController.gs == GameController.GameState.PLAY) {
+		if (GameController.gs == GameController.GameStage.playing) {
 			if (!GameController.moveObj) {
 				if (PlayerPrefs.GetInt ("level") >= 30) {
 					// MakeHalo does nothing while ready is false.
@@ -88,7 +88,7 @@ public class CaveController : FarmObject {
 	}
 	
 	void OnMouseDown(){
-		if (GameController.gs == GameController.GameState.PLAY) {
+		if (GameController.gs == GameController.GameStage.playing) {
 			if (!GameController.moveObj) {
 				GameController.gc.DontShowCQ ();
 				GameController.gc.DontShowTable ();

@@ -73,7 +73,7 @@ public class DecoreController : FarmObject {
 	
 	
 	public void OnMouseDown(){
-		if (GameController.gs == GameController.GameState.PLAY) {
+		if (GameController.gs == GameController.GameStage.playing) {
 
 			GameController.gc.DontShowCQ ();  
 			GameController.gc.DontShowTable ();
@@ -86,7 +86,7 @@ public class DecoreController : FarmObject {
 		}
 	}   
 	public void OnMouseUp(){
-		// Unlike pens, the drop and the tap menus here are not gated on GameState.PLAY.
+		// Unlike pens, the drop and the tap menus here are not gated on GameStage.playing.
 		if (isDrag) {
 
 			gameObject.transform.GetChild (0).GetComponent<PolygonCollider2D>().enabled = true;
@@ -108,7 +108,7 @@ public class DecoreController : FarmObject {
 	}
 
 	public void OnMouseDrag(){
-		if (GameController.gs == GameController.GameState.PLAY) {
+		if (GameController.gs == GameController.GameStage.playing) {
 			if (GameController.moveObj == true) {
 				if (GameController.TargetMove == gameObject) {
 					if (gameObject.transform.GetChild (0).GetComponent<PolygonCollider2D>().enabled == true) {

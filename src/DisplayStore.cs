@@ -53,19 +53,3 @@ public class DisplayStore : MonoBehaviour
 
     
 }
-
-public static class ExtensionMethods
-{
-
-    /// <summary>
-    /// Yields direct children only, in hierarchy order.
-    /// </summary>
-    public static IEnumerable<GameObject> GetChildren(this GameObject inContainer)
-    {
-        foreach (Transform child in inContainer.transform)
-        {
-            yield return child.gameObject;
-        }
-    }
-
-}

@@ -313,6 +313,7 @@ public class Field : FarmObject
         if (other.gameObject.name.Contains("DetectedEffectWaterMachine"))
         {
             print(gameObject.name + "thaot ra");
+            isEffect = false;
             other.gameObject.GetComponent<DetectedEffectOfWaterMachine>().MyBuild.objEffect.Remove(gameObject);
             
         }

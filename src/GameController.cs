@@ -212,14 +212,14 @@ public class GameController : MonoBehaviour
             PlayerPrefs.DeleteAll();
         }
         // Between tutorial 1 and 2, the feed, egg and barn counts are reset and both chickens are
-        // pointed at chickenCage2. This puts the second tutorial in a fixed starting state.
+        // pointed at chickenCage1. This puts the second tutorial in a fixed starting state.
         if (PlayerPrefs.GetInt("tut2") == 0 && PlayerPrefs.GetInt("tut1") == 1)
         {
             PlayerPrefs.SetInt("chickenfeed", 2);
             PlayerPrefs.SetInt("egg", 0);
             PlayerPrefs.SetInt("currentBarn", 9);
-            PlayerPrefs.SetString("chickenpet1para", "20@3@chickenCage2@1.11@-0.03@-0.001111@1@sl4");
-            PlayerPrefs.SetString("chickenpet2para", "20@3@chickenCage2@0.16@-0.27@-0.001222@2@sl8");
+            PlayerPrefs.SetString("chickenpet1para", "20@3@chickenCage1@1.11@-0.03@-0.001111@1@sl4");
+            PlayerPrefs.SetString("chickenpet2para", "20@3@chickenCage1@0.16@-0.27@-0.001222@2@sl8");
         }
         // The missing field list marks a new farm: six wheat fields, one chicken cage with two
         // chickens, starting crops, tools, 5000 gold, 150 diamonds and all tutorial flags at 0.

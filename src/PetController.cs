@@ -220,7 +220,7 @@ public class PetController : FarmObject
     }
     public void OnMouseDown()
     {
-        if (GameController.gs == global::state.main)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             GameController.gc.DontShowCQ();
             GameController.gc.DontShowTable();
@@ -228,7 +228,7 @@ public class PetController : FarmObject
     }
     public void OnMouseUp()
     {
-        if (GameController.gs == global::state.main)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (stage == 2)
             {
@@ -350,7 +350,7 @@ public class PetController : FarmObject
             }
             else
             {
-                GameController.gc.DisplayWarningText("Barn Full", null, 0f, 0f);
+                GameController.gc.DisplayWarningText("Barn Full", gameObject, 0f, 0f);
             }
             if (PlayerPrefs.GetInt("tut1") == 1 && PlayerPrefs.GetInt("tut2") == 0)
             {

@@ -130,3 +130,14 @@ public class SoundController : MonoBehaviour
         }
     }
 }
+
+/// <summary>
+/// The sound events PlaySound switches on, one for each clip.
+/// </summary>
+public enum soundGame
+{
+    tapchicken, taprabbit, tapcow, tapgoat, tappig, tapsheep,
+    tapchickcage, taprabbitcage, tapcowcage, tapgoatcage, tappigcage, tapsheepcage,
+    tapstone, taptree, taphole, levelup, btnclick, collectcoin, collectgift, collectdiamond,
+    seed, collectfield, produce, destroysmalltree, destroybigtree, destroyrock, shovel
+}

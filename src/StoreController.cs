@@ -64,7 +64,7 @@ public class StoreController : FarmObject
     }
     public void OnMouseDown()
     {
-        if (GameController.gs == state.main)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             GameController.gc.DontShowCQ();
             GameController.gc.DontShowTable();
@@ -78,7 +78,7 @@ public class StoreController : FarmObject
     }
     public void OnMouseDrag()
     {
-        if (GameController.gs == state.main)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (GameController.moveObj == true)
             {
@@ -124,7 +124,7 @@ public class StoreController : FarmObject
     }
     public void OnMouseUp()
     {
-        if (GameController.gs == state.main)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             // A tap without a drag opens the store (i == 1) or barn (i == 2) screen.
             if (isDrag == false)

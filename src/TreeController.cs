@@ -177,7 +177,7 @@ public class TreeController : FarmObject
 
     public void OnMouseDown()
     {
-        if (GameController.gs == GameState.OnMap)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             GameController.gc.DontShowCQ();
             GameController.gc.DontShowTable();
@@ -193,7 +193,7 @@ public class TreeController : FarmObject
 
     public void OnMouseOver()
     {        
-	if(GameController.gs == GameState.OnMap)
+	if(GameController.gs == GameController.GameStage.playing)
 	{
 	        if (stage == 2 && readyToCollect == true)
 	        {
@@ -353,7 +353,7 @@ public class TreeController : FarmObject
 
     public void OnMouseDrag()
     {
-        if (GameController.gs == GameState.OnMap)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (GameController.TargetMove == this.gameObject)
             {

@@ -83,7 +83,7 @@ public class WaterMachineController : FarmObject
 
     public void OnMouseDown()
     {
-        if (GameController.gs == GameState.OnMap)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             GameController.gc.DontShowCQ();
             GameController.gc.DontShowTable();
@@ -109,7 +109,7 @@ public class WaterMachineController : FarmObject
 
     public void OnMouseUp()
     {      
-        if (GameController.gs == GameState.OnMap)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (isDrag == false)
             {
@@ -154,7 +154,7 @@ public class WaterMachineController : FarmObject
 
     private void OnMouseDrag()
     {
-        if (GameController.gs == GameState.OnMap)
+        if (GameController.gs == GameController.GameStage.playing)
         {
             if (GameController.moveObj)
             {

@@ -44,7 +44,7 @@ public class WoodController : MonoBehaviour
     {
         // Taps are ignored while another state is active or an object is being dragged; the same
         // guard appears on mouse up and mouse over.
-        if (GameController.gs == GameState.isNone && !GameController.moveObj)
+        if (GameController.gs == GameController.GameStage.playing && !GameController.moveObj)
         {
             GameController.gc.DontShowCQ();
             GameController.gc.DontShowTable();
@@ -54,7 +54,7 @@ public class WoodController : MonoBehaviour
 
    void OnMouseUp()
     {
-        if (GameController.gs == GameState.isNone && !GameController.moveObj)
+        if (GameController.gs == GameController.GameStage.playing && !GameController.moveObj)
         {
             // Each case moves the shared cqDestroy panel onto this object and renames its first
             // child to the tool, so the panel knows which tool is being offered. An unknown
@@ -106,7 +106,7 @@ public class WoodController : MonoBehaviour
 
     public void OnMouseOver()
     {
-        if (GameController.gs == GameState.isNone && !GameController.moveObj)
+        if (GameController.gs == GameController.GameStage.playing && !GameController.moveObj)
         {
             // Clearing needs readyToDestroy set elsewhere and at least one of the matching tool in
             // PlayerPrefs.
