@@ -239,7 +239,10 @@ public class FarmHost
         return s.ToString();
     }
 
-    /// <summary>The items and buttons a panel shows, its counts and texts ("!" where red).</summary>
+    /// <summary>
+    /// The items and buttons a panel shows, the pictures of what it lists, its counts and texts ("!"
+    /// where red).
+    /// </summary>
     IEnumerable<string> Shows(GameObject g)
     {
         foreach (Transform child in g.transform)
@@ -262,6 +265,10 @@ public class FarmHost
             else if (c.GetComponent<DraggingItem>() != null || scene.buttons.ContainsKey(c.name))
             {
                 yield return c.name;
+            }
+            else if (scene.pictures.Contains(c))
+            {
+                yield return c.GetComponent<Image>().sprite?.name ?? "-";
             }
             else if (c.GetComponent<Text>() != null && c.GetComponent<Text>().text != string.Empty)
             {
@@ -298,7 +305,7 @@ public class FarmHost
         if (g.GetComponent<Field>() != null)
         {
             Field f = g.GetComponent<Field>();
-            s += $" stage {f.stage} {f.nameProduct}" + (f.stage > 1 ? " frame " + anim.state : string.Empty) + (f.isEffect ? " watered" : string.Empty);
+            s += $" stage {f.stage}" + (f.stage > 1 ? " " + f.nameProduct : string.Empty) + (f.stage > 1 ? " frame " + anim.state : string.Empty) + (f.isEffect ? " watered" : string.Empty);
             timer = f.stage == 2;
         }
         else if (g.GetComponent<PetController>() != null)

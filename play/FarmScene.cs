@@ -20,6 +20,8 @@ public class FarmScene
     public GameController gc;
     public GameObject menu, hand;
     public readonly List<GameObject> mapObjects = new List<GameObject>();
+    /// <summary>Pictures that stand for an item (a queued product, a component, a requirement).</summary>
+    public readonly HashSet<GameObject> pictures = new HashSet<GameObject>();
     TouchManager touch;
     Transform[] flyTargets;
 
@@ -340,7 +342,9 @@ public class FarmScene
         for (int i = 0; i < 6; i++)
         {
             GameObject khung = Make("khung" + (i + 1), gc.querryFactory, 0.5f * i, 0);
-            Make("product", khung, 0, 0, 0, false).AddComponent<Image>();
+            GameObject queued = Make("product", khung, 0, 0, 0, false);
+            queued.AddComponent<Image>();
+            pictures.Add(queued);
             query.khung.Add(khung);
         }
 
@@ -361,6 +365,7 @@ public class FarmScene
         for (int i = 0; i < 4; i++)
         {
             GameObject component = Picture("component" + (i + 1), gc.displayComponent, 0.6f * i, 0, false).gameObject;
+            pictures.Add(component);
             Label("need", component);
             Label("stock", component);
             product.disPlayItem.Add(component);
@@ -371,6 +376,7 @@ public class FarmScene
         for (int i = 0; i < 4; i++)
         {
             GameObject item = Picture("buy" + (i + 1), gc.displayBuyComponent, 0, 0, false).gameObject;
+            pictures.Add(item);
             Label("number", item);
             buy.itemDisplay.Add(item);
         }
@@ -432,6 +438,7 @@ public class FarmScene
             need.requireText = Label("need", need.gameObject);
             need.instoreText = Label("stock", need.gameObject);
             need.image = need.gameObject.AddComponent<Image>();
+            pictures.Add(need.gameObject);
             panel.dcq.Add(need);
         }
         panel.BoudertimeBar = Make("countdown", detail, 0, 0, 0, false);
@@ -447,6 +454,7 @@ public class FarmScene
         gc.notenoughfieldandpetGUI = Panel("notenoughfieldandpetGUI");
         NotEnoughFieldAndPet notEnough = gc.notenoughfieldandpetGUI.AddComponent<NotEnoughFieldAndPet>();
         notEnough.displayImg = Picture("picture", gc.notenoughfieldandpetGUI);
+        pictures.Add(notEnough.displayImg.gameObject);
         Button("notEnoughClose", gc.notenoughfieldandpetGUI, a => notEnough.Close());
 
         gc.gift5dayGUI = Panel("gift5dayGUI");
@@ -568,6 +576,7 @@ public class FarmScene
         box.MyMother = mother;
         gc.boxGUI = Panel("boxGUI");
         gc.boxGUI.AddComponent<BoxGUI>().sp = Picture("item", gc.boxGUI);
+        pictures.Add(gc.boxGUI.GetComponent<BoxGUI>().sp.gameObject);
         Button("boxAd", gc.boxGUI, a => box.ShowAd());
         Button("boxDiamond", gc.boxGUI, a => box.FuncBtn());
         Button("boxClose", gc.boxGUI, a => box.Exit());

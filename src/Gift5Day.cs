@@ -31,37 +31,36 @@ public class Gift5Day : MonoBehaviour
                 PlayerPrefs.SetInt("screw", PlayerPrefs.GetInt("screw") + 2);
                 PlayerPrefs.SetInt("plank", PlayerPrefs.GetInt("plank") + 2);
                 PlayerPrefs.SetInt("gold", PlayerPrefs.GetInt("gold") + 1);
-                // Adds to the saved "currentBarn" key, not GameController.currentBarn; days 1, 3,
-                // 5 add 6 (2+2+2), days 2 and 4 add 3.
-                PlayerPrefs.SetInt("currentBarn", PlayerPrefs.GetInt("currentBarn") + 6);
+                // Days 1, 3 and 5 add 6 (2+2+2) to the barn count, days 2 and 4 add 3.
+                GameController.currentBarn += 6;
                 break;
             case 2:
                 PlayerPrefs.SetInt("screwdriver", PlayerPrefs.GetInt("screwdriver") + 1);
                 PlayerPrefs.SetInt("wood", PlayerPrefs.GetInt("wood") + 1);
                 PlayerPrefs.SetInt("tape", PlayerPrefs.GetInt("tape") + 1);
                 PlayerPrefs.SetInt("gold", PlayerPrefs.GetInt("gold") + 200);
-                PlayerPrefs.SetInt("currentBarn", PlayerPrefs.GetInt("currentBarn") + 3);
+                GameController.currentBarn += 3;
                 break;
             case 3:
                 PlayerPrefs.SetInt("nail", PlayerPrefs.GetInt("nail") + 2);
                 PlayerPrefs.SetInt("screw", PlayerPrefs.GetInt("screw") + 2);
                 PlayerPrefs.SetInt("plank", PlayerPrefs.GetInt("plank") + 2);
                 PlayerPrefs.SetInt("gold", PlayerPrefs.GetInt("gold") + 300);
-                PlayerPrefs.SetInt("currentBarn", PlayerPrefs.GetInt("currentBarn") + 6);
+                GameController.currentBarn += 6;
                 break;
             case 4:
                 PlayerPrefs.SetInt("screwdriver", PlayerPrefs.GetInt("screwdriver") + 1);
                 PlayerPrefs.SetInt("wood", PlayerPrefs.GetInt("wood") + 1);
                 PlayerPrefs.SetInt("tape", PlayerPrefs.GetInt("tape") + 1);
                 PlayerPrefs.SetInt("gold", PlayerPrefs.GetInt("gold") + 400);
-                PlayerPrefs.SetInt("currentBarn", PlayerPrefs.GetInt("currentBarn") + 3);
+                GameController.currentBarn += 3;
                 break;
             case 5:
                 PlayerPrefs.SetInt("nail", PlayerPrefs.GetInt("nail") + 2);
                 PlayerPrefs.SetInt("screw", PlayerPrefs.GetInt("screw") + 2);
                 PlayerPrefs.SetInt("plank", PlayerPrefs.GetInt("plank") + 2);
                 PlayerPrefs.SetInt("diamond", PlayerPrefs.GetInt("diamond") + 100);
-                PlayerPrefs.SetInt("currentBarn", PlayerPrefs.GetInt("currentBarn") + 6);
+                GameController.currentBarn += 6;
                 break;
         }
 
