@@ -173,10 +173,10 @@ public class FarmHost
         Vector3 worldA = Camera.main.ScreenToWorldPoint(a.Value), worldB = Camera.main.ScreenToWorldPoint(b.Value);
         Frame(a.Value, true);
         bool picked = GameController.TargetMove != null;
-        for (int i = 1; i <= 6; i++)
+        for (int i = 1; i <= 7; i++)
         {
-            Vector3 at = picked ? Camera.main.WorldToScreenPoint(Vector3.Lerp(worldA, worldB, i / 6f)) : Vector3.Lerp(a.Value, b.Value, i / 6f);
-            Frame(at, i < 6);
+            float t = Math.Min(i, 6) / 6f;
+            Frame(picked ? Camera.main.WorldToScreenPoint(Vector3.Lerp(worldA, worldB, t)) : Vector3.Lerp(a.Value, b.Value, t), i < 7);
         }
         Frames(6);
         return string.Empty;
@@ -268,7 +268,7 @@ public class FarmHost
             }
             else if (scene.pictures.Contains(c))
             {
-                yield return c.GetComponent<Image>().sprite?.name ?? "-";
+                yield return c.GetComponent<Image>()?.sprite?.name ?? c.name;
             }
             else if (c.GetComponent<Text>() != null && c.GetComponent<Text>().text != string.Empty)
             {
@@ -305,7 +305,8 @@ public class FarmHost
         if (g.GetComponent<Field>() != null)
         {
             Field f = g.GetComponent<Field>();
-            s += $" stage {f.stage}" + (f.stage > 1 ? " " + f.nameProduct : string.Empty) + (f.stage > 1 ? " frame " + anim.state : string.Empty) + (f.isEffect ? " watered" : string.Empty);
+            s += $" stage {f.stage}" + (f.stage > 1 ? " " + f.nameProduct : string.Empty) + (f.stage > 1 ? " frame " + anim.state : string.Empty) + (f.isEffect ? " watered" : string.Empty)
+                + (f.sp.color == Color.green ? " green" : string.Empty);
             timer = f.stage == 2;
         }
         else if (g.GetComponent<PetController>() != null)
@@ -336,7 +337,7 @@ public class FarmHost
         }
         else if (g.GetComponent<WaterMachineController>() != null)
         {
-            s += " waters " + string.Join(",", g.GetComponent<WaterMachineController>().objEffect.Where(f => f != null).Select(f => f.name));
+            s += " waters " + string.Join(",", g.GetComponent<WaterMachineController>().objEffect.Where(f => f != null).Select(f => f.name).DefaultIfEmpty("-"));
         }
         else if (g.GetComponent<WoodController>() != null)
         {

@@ -187,6 +187,8 @@ public class FarmScene
         panels.Add(gc.Setting);
         gc.soundOff = Make("soundOff", Button("SoundBtn", gc.Setting, a => gc.SoundBtn(), -1, 0));
         gc.musicOff = Make("musicOff", Button("MusicBtn", gc.Setting, a => gc.MusicBtn(), 0, 0));
+        pictures.Add(gc.soundOff);
+        pictures.Add(gc.musicOff);
         Button("Rate", gc.Setting, a => gc.Rate(), 1, 0);
         Button("Share", gc.Setting, a => gc.Share(), 2, 0);
         hand = Make("hand", null, 0, 0, -2, false);
@@ -409,6 +411,7 @@ public class FarmScene
         for (int i = 0; i < 3; i++)
         {
             upgrade.images.Add(Picture("need" + (i + 1), gc.upgradeStoreGUI));
+            pictures.Add(upgrade.images[i].gameObject);
             upgrade.numbers.Add(Label("number", upgrade.images[i].gameObject));
         }
         Button("upgradeStore", gc.upgradeStoreGUI, a => upgrade.UpgradeBtn());

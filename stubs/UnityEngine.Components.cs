@@ -14,7 +14,16 @@ namespace UnityEngine
     {
         public float orthographicSize = 5;
         public const int pixelWidth = 800, pixelHeight = 480;
-        public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera" && g.IsLive).Select(g => g.GetComponent<Camera>()).FirstOrDefault();
+        static Camera cached;
+        public static Camera main
+        {
+            get
+            {
+                if (cached == null || !cached.gameObject.IsLive)
+                    cached = Engine.objects.Where(g => g.tag == "MainCamera" && g.IsLive).Select(g => g.GetComponent<Camera>()).FirstOrDefault();
+                return cached;
+            }
+        }
 
         float HalfWidth => orthographicSize * pixelWidth / pixelHeight;
         public Vector3 ScreenToWorldPoint(Vector3 p)
