@@ -193,6 +193,7 @@ namespace UnityEngine
         /// <summary>Empties the scene, the prefabs, PlayerPrefs, input and time, for a new scene.</summary>
         public static void Reset()
         {
+            foreach (GameObject g in objects) g.destroyed = true;
             objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); errors.Clear();
             touching.Clear(); live = false; frame = 0; quitRequested = false; mouseTarget = null;
             Resources.prefabs.Clear();
