@@ -22,7 +22,7 @@ public class FarmHost
         Engine.OpenPrefs(prefsPath);
         scene = FarmScene.Build();
         Engine.LoadScene();
-        Frames(3);
+        Frames(6);
     }
 
     void Frames(int count)
