@@ -95,7 +95,8 @@ public class FactoryTests
         using Game game = WithMill();
         game.Do("tap feedmillFactory1", "drag chickenfeedproduct feedmillFactory1", "drag chickenfeedproduct feedmillFactory1");
         Game.Expire("feedmillFactory1");
-        game.Do("wait 0.1");
+        game.Do("wait 0.1", "pause");
+        Assert.Equal("feedmillFactory1@chickenfeed@", PlayerPrefs.GetString(GameController.gc.productList[0].name));
         game.Restart();
         string state = game.State();
         Assert.Contains("feedmillFactory1 makes chickenfeedproduct ", state);
