@@ -120,6 +120,8 @@ public class TreeTests
         Assert.Equal(new[] { "field4", "field6" }, machine.objEffect.ConvertAll(f => f.name).OrderBy(n => n));
         Assert.False(Game.Get<Field>("field1").isEffect);
         Assert.True(Game.Get<Field>("field4").isEffect);
+        game.Do("click MoveBtn", "tap WaterMachine1", "click sale");
+        Assert.False(Game.Get<Field>("field4").isEffect);
     }
 
     [Fact]
