@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): its value types, time, input and logging, with
 // only the members the game's scripts call and the start needs.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -34,7 +33,6 @@ namespace UnityEngine
             float m = d.magnitude;
             return m <= maxDistanceDelta || m == 0 ? target : current + d * (maxDistanceDelta / m);
         }
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", x, y, z);
     }
 
     public struct Vector2
@@ -76,8 +74,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random();
-        public static void InitState(int seed) => random = new System.Random(seed);
+        static readonly System.Random random = new System.Random();
         /// <summary>The int max is excluded.</summary>
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
@@ -95,7 +92,6 @@ namespace UnityEngine
     public struct Touch
     {
         public TouchPhase phase;
-        public Vector2 position;
     }
 
     /// <summary>
@@ -117,7 +113,6 @@ namespace UnityEngine
         public static int touchCount => held || up ? 1 : 0;
         public static Touch GetTouch(int index) => new Touch
         {
-            position = position,
             phase = down ? TouchPhase.Began : up ? TouchPhase.Ended : position != lastPosition ? TouchPhase.Moved : TouchPhase.Stationary
         };
 
