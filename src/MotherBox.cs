@@ -14,13 +14,10 @@ public class MotherBox : MonoBehaviour
     public float timeWait = 30f;
     float time;
 
-    void Start()
-    {
-        count = PlayerPrefs.GetInt("giftbox");
-    }
-
     void Update()
     {
+        // Follows the saved count, which the daily reset sets back to 0.
+        count = PlayerPrefs.GetInt("giftbox");
         if (isCantSpawnBox)
         {
             time += Time.deltaTime;

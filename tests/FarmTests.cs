@@ -77,7 +77,7 @@ public class FarmTests
     {
         using Game game = Game.Playing(() =>
         {
-            PlayerPrefs.SetInt("giftbox", 5);
+            PlayerPrefs.SetInt("giftbox", 100);
             PlayerPrefs.SetInt("numberviewads", 3);
             PlayerPrefs.SetInt("diamondspend", 7);
         });
@@ -87,6 +87,9 @@ public class FarmTests
         Assert.Equal(0, PlayerPrefs.GetInt("giftbox"));
         Assert.Equal(0, PlayerPrefs.GetInt("numberviewads"));
         Assert.Equal(0, PlayerPrefs.GetInt("diamondspend"));
+        game.Do("tap giftbox");
+        Assert.DoesNotContain("boxGUI", game.State());
+        Assert.Equal(0, PlayerPrefs.GetInt("giftbox"));
         Assert.InRange(DateTimeUtils.GetInstance().GetDurationMinute(PlayerPrefs.GetString("reset")), 1438, 1440);
     }
 
