@@ -176,6 +176,7 @@ public class WoodController : MonoBehaviour
         // read after the wait and holds the value set in Destroy.
         yield return new WaitForSeconds(1.2f);
         GameController.gc.InitItemFly(gameObject, GameController.gc.starSprite, exp, 2);
+        GameController.currentExp += exp;
         gameObject.SetActive(false);
     }
     IEnumerator AddWood(int wood, int plank)

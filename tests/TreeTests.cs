@@ -74,6 +74,7 @@ public class TreeTests
         Assert.Equal(2, PlayerPrefs.GetInt("wood"));
         Assert.Equal(1, PlayerPrefs.GetInt("plank"));
         Assert.Equal(barn + 2, GameController.currentBarn);
+        Assert.Equal(5, GameController.currentExp);
 
         game.Do("tap wood2", "drag axe wood2");
         Assert.Contains("notenoughfieldandpetGUI[axe notEnoughClose]", game.State());
