@@ -46,6 +46,7 @@ public class BoatGUI : DisplayCanvas
             // its own timer.
             DateTimeUtils.GetInstance().PutDateTime(DateTime.Now.AddMinutes(time), MyObject.name);
             PlayerPrefs.SetInt(name, PlayerPrefs.GetInt(name) - 1);
+            GameController.currentBarn--;
             GameController.gc.Inititemflydown(gameObject, name, 1, 1, 0, 1.5f);
             gameObject.SetActive(false);
         }

@@ -58,15 +58,17 @@ public class BayTests
         Assert.Contains("fishingGUI[boatsmall \"0\" boatnormal \"0\" boatbig \"1\"]", game.State());
         game.Do("click boatsmall");
         Assert.Contains("warn Not Enough", game.State());
+        int barn = GameController.currentBarn;
         game.Do("click boatbig");
         Assert.Contains("FishingSpot boat boatbig 1200m left", game.State());
         Assert.Equal(0, PlayerPrefs.GetInt("boatbig"));
+        Assert.Equal(barn - 1, GameController.currentBarn);
         game.Restart();
         Assert.Contains("FishingSpot boat boatbig 1200m left", game.State());
         Game.Expire("FishingSpot");
         game.Do("wait 0.1");
         Assert.Equal("boatbig", GameController.gc.productList.Single().GetComponent<ItemDrop>().nameBoat);
-        int barn = GameController.currentBarn;
+        barn = GameController.currentBarn;
         game.Do("tap " + Drop("fishmeat"));
         Assert.Equal(4, PlayerPrefs.GetInt("fishmeat"));
         Assert.Equal(barn + 4, GameController.currentBarn);
