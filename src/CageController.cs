@@ -68,7 +68,7 @@ public class CageController : FarmObject
         // para is "timeComplete@stage@numPet@x@y@z@Index". The field order must match
         // OnApplicationQuit.
         string[] dic = para.Trim().Split('@');
-        if (dic.Length > 0)
+        if (dic.Length > 1)
         {
             timeComplete = int.Parse(dic[0]);
             stage = int.Parse(dic[1]);
@@ -106,6 +106,7 @@ public class CageController : FarmObject
         if (GameController.gs == GameController.GameStage.playing)
         {
 			if (!isDrag) {
+				GameController.TargetMove = null;
 				GameController.gc.ShowCQ (GameController.gc.cqCage, gameObject, 1, 1);
 				GameController.gc.cqCage.transform.GetChild (1).name = nameOfFeed;
 				GameController.gc.cqCage.transform.GetChild (1).GetComponent<Image> ().sprite = Resources.Load<Sprite> ("Image/AllItem/" + nameOfFeed);
@@ -236,7 +237,7 @@ public class CageController : FarmObject
     }
     public void OnApplicationQuit()
     {
-        string dic = timeComplete + "@" + stage + "@" + numPet + "@" + transform.position.x + "@" + transform.position.y + "@" + transform.position.z + "@" + Index;
+        string dic = timeComplete + "@" + stage + "@" + numPet + "@" + currentPos.x + "@" + currentPos.y + "@" + currentPos.z + "@" + Index;
         PlayerPrefs.SetString(gameObject.name + "para", dic);
         PlayerPrefs.SetInt(gameObject.name +"sell", priceSell);
         PlayerPrefs.SetString(gameObject.name + "namesell", nameSell);

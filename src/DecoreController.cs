@@ -47,7 +47,7 @@ public class DecoreController : FarmObject {
 		// para is "timeComplete@stage@x@y@z@Index@xoay". It has no numPet, unlike pens, so the
 		// indices differ from CageController.
 		string[] dic = para.Trim().Split('@');
-		if (dic.Length > 0) {
+		if (dic.Length > 1) {
 			
 			timeComplete = int.Parse (dic [0]);
 			stage = int.Parse (dic[1]);
@@ -99,6 +99,7 @@ public class DecoreController : FarmObject {
 			GameController.TargetMove = null;
 			isDrag = false;
 		} else {
+			GameController.TargetMove = null;
             // A tap shows both sell and rotate buttons. Decorations can always be sold.
             GameController.gc.ShowCQ(GameController.gc.btnSale, gameObject, -1, 0);
             GameController.gc.ShowCQ(GameController.gc.btnXoay, gameObject, 1, 0.3f);
@@ -144,7 +145,7 @@ public class DecoreController : FarmObject {
 	public void OnApplicationQuit()
 	{
 		// The field order must match InitDecore.
-		string dic = timeComplete + "@" +stage +"@"+ transform.position.x + "@" + transform.position.y + "@" + transform.position.z + "@" + Index +"@"+xoay;
+		string dic = timeComplete + "@" +stage +"@"+ currentPos.x + "@" + currentPos.y + "@" + currentPos.z + "@" + Index +"@"+xoay;
 		PlayerPrefs.SetString(gameObject.name + "para", dic);
 		PlayerPrefs.SetInt(gameObject.name +"sell", priceSell);
 		PlayerPrefs.SetString(gameObject.name + "namesell", nameSell);

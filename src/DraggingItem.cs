@@ -192,6 +192,7 @@ public class DraggingItem : MonoBehaviour
                         if (t.GetComponent<TreeController>().isChosen)
                         {
                             t.GetComponent<TreeController>().isChosen = false;
+                            t.GetComponent<TreeController>().readyToDestroy = false;
                         }
                     }
                 }

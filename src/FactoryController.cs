@@ -47,7 +47,7 @@ public class FactoryController : FarmObject
         }
         // Pays out, in queue order, every product whose full time fits inside total. In the
         // example 18 covers the 10-minute item but not the 20-minute one, so one drop is made and
-        // 8 minutes stay unused.
+        // the 8 minutes left count toward the next item, which gets its timer with 12 to go.
         while (lstTimeProduct.Count > 0 && lstProductName.Count > 0)
         {
             // The loop stops at the first product that has not fully finished, so later products
@@ -67,6 +67,10 @@ public class FactoryController : FarmObject
                 // Both lists are removed from together so names and times stay index-aligned.
                 lstTimeProduct.RemoveAt(0);
                 lstProductName.RemoveAt(0);
+                if (lstProductName.Count > 0)
+                {
+                    DateTimeUtils.GetInstance().PutDateTime(DateTime.Now.AddMinutes(lstTimeProduct[0] - total), gameObject.name);
+                }
             }
             else
             {
@@ -102,7 +106,7 @@ public class FactoryController : FarmObject
                 sp.color = Color.red;
                 if (sp2 != null)
                 {
-                    sp2.color = Color.white;
+                    sp2.color = Color.red;
                 }
             }
 
@@ -147,7 +151,7 @@ public class FactoryController : FarmObject
         // The save string is '@'-separated: time, stage, queue size, names joined by '#', times
         // joined by '#', total-time key, x, y, z, Index. The order must match OnApplicationQuit.
         string[] a = para.Trim().Split('@');
-        if (a.Length > 0)
+        if (a.Length > 1)
         {
             timeComplete = float.Parse(a[0]);
             stage = int.Parse(a[1]);
@@ -307,7 +311,7 @@ public class FactoryController : FarmObject
         }
 
         // Field order here must match the parsing in InitFactory.
-        string String = (timeComplete) + "@" + stage + "@" + numberQuerry + "@" + tempNameProduct + "@" + tempTimeProduct + "@" + keyTotalTime + "@" + transform.position.x + "@" + transform.position.y + "@" + transform.position.z + "@" + Index;
+        string String = (timeComplete) + "@" + stage + "@" + numberQuerry + "@" + tempNameProduct + "@" + tempTimeProduct + "@" + keyTotalTime + "@" + currentPos.x + "@" + currentPos.y + "@" + currentPos.z + "@" + Index;
         PlayerPrefs.SetString(gameObject.name + "para", String);
         PlayerPrefs.SetInt(gameObject.name + "sell", priceSell);
         PlayerPrefs.SetString(gameObject.name + "namesell", nameSell);
@@ -348,6 +352,7 @@ public class FactoryController : FarmObject
         {
             if (!isDrag)
             {
+                GameController.TargetMove = null;
                 isChosen = true;
                 readyToProduct = false;
                 foreach (var item in GameController.gc.factorysList)

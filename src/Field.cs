@@ -92,7 +92,7 @@ public class Field : FarmObject
         // The save string is '@'-separated: time, stage, product, x, y, z, Index. This must match
         // OnApplicationQuit. The Index read from "index" is replaced by the one in the string.
         string[] a = para.Trim().Split('@');
-        if (a.Length > 0)
+        if (a.Length > 1)
         {
             timeComplete = float.Parse(a[0]);
             stage = int.Parse(a[1]);
@@ -105,7 +105,7 @@ public class Field : FarmObject
 
     public void OnApplicationQuit()
     {
-        string a = timeComplete + "@" + stage + "@" + nameProduct + "@" + transform.position.x + "@" + transform.position.y + "@" + transform.position.z + "@" + Index;
+        string a = timeComplete + "@" + stage + "@" + nameProduct + "@" + currentPos.x + "@" + currentPos.y + "@" + currentPos.z + "@" + Index;
         PlayerPrefs.SetString(gameObject.name + "para", a);
     }
     public void OnApplicationPause(bool pause)
@@ -138,6 +138,7 @@ public class Field : FarmObject
         {
             if (!isDrag)
             {
+                GameController.TargetMove = null;
                 // The popup depends on the stage: seeding menu, growth timer, or harvest tool. The
                 // sell button is shown at every stage.
                 if (stage == 1)

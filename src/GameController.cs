@@ -606,7 +606,7 @@ public class GameController : MonoBehaviour
                 break;
             case 31:totalExp = 16350;
                 break;
-            case 32:totalExp = 27150;
+            case 32:totalExp = 17150;
                 break;
             case 33:totalExp = 18300;
                 break;

@@ -130,9 +130,9 @@ public class PetController : FarmObject
                     timeChangeState -= Time.deltaTime;
                     if (timeChangeState <= 0)
                     {
-                        // The upper bound of the int overload is exclusive, so with Count - 1 the
-                        // last slot in the list is never chosen as a target.
-                        randomToMove = UnityEngine.Random.Range(0, myHouse.GetComponent<CageController>().slot.Count - 1);
+                        // The upper bound of the int overload is exclusive, so any slot in the list
+                        // can be chosen as a target.
+                        randomToMove = UnityEngine.Random.Range(0, myHouse.GetComponent<CageController>().slot.Count);
                         timeChangeState = UnityEngine.Random.Range(2f, 3f);
                         state = PetState.dichuyen;
                     }

@@ -31,10 +31,9 @@ public class SoundController : MonoBehaviour
                                                     soundseed,
                                                     soundcollectfield;
     public AudioClip sounddestroysmalltree, sounddestroybigtree, sounddestroyrock, soundshovel;
-    void Start()
+    void Awake()
     {
-        // The instance is set in Start, so calls to PlaySound before this object starts find no
-        // instance.
+        // The instance is set in Awake, so other scripts' Start can already play sounds.
         instance = this;
     }
     /// <summary>

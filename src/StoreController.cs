@@ -129,6 +129,7 @@ public class StoreController : FarmObject
             // A tap without a drag opens the store (i == 1) or barn (i == 2) screen.
             if (isDrag == false)
             {
+                GameController.TargetMove = null;
                 if (i == 1)
                 {
                     GameController.gc.storeGUI.SetActive(true);
@@ -161,9 +162,9 @@ public class StoreController : FarmObject
 
     public void OnApplicationQuit()
     {
-        string tmp = transform.position.x + "@"
-                    + transform.position.y + "@"
-                     + transform.position.z;
+        string tmp = currentPos.x + "@"
+                    + currentPos.y + "@"
+                     + currentPos.z;
         PlayerPrefs.SetString(this.gameObject.name + "para", tmp);
     }
 

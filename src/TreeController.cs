@@ -142,10 +142,10 @@ public class TreeController : FarmObject
         priceSell = PlayerPrefs.GetInt(gameObject.name + "sell");
         nameSell = PlayerPrefs.GetString(gameObject.name + "namesell");
         // The saved format is time@stage@count@x@y@z@Index, the same order OnApplicationQuit
-        // writes. Split always gives at least one item, so data with fewer than seven fields
-        // throws here.
+        // writes. Split always gives at least one item, so empty data is skipped and other data
+        // with fewer than seven fields throws here.
         string[] splitPara = para.Trim().Split('@');
-        if (splitPara.Length > 0)
+        if (splitPara.Length > 1)
         {
             timeComplete = float.Parse(splitPara[0]);
             stage = int.Parse(splitPara[1]);
@@ -161,7 +161,7 @@ public class TreeController : FarmObject
     {
         // Written on quit and on pause, because mobile apps can be killed while paused without
         // ever quitting.
-        string saveData = timeComplete + "@" + stage + "@" + numberCollect + "@" + transform.position.x + "@" + transform.position.y + "@" + transform.position.z + "@" + Index;
+        string saveData = timeComplete + "@" + stage + "@" + numberCollect + "@" + currentPos.x + "@" + currentPos.y + "@" + currentPos.z + "@" + Index;
         PlayerPrefs.SetString(gameObject.name + "para", saveData);
         PlayerPrefs.SetInt(gameObject.name + "sell", priceSell);
         PlayerPrefs.SetString(gameObject.name + "namesell", nameSell);
@@ -280,6 +280,7 @@ public class TreeController : FarmObject
 
         if (isDrag == false)
         {
+            GameController.TargetMove = null;
             if (stage == 1)
             {
                 GameController.gc.ShowCQ(GameController.gc.timeBar, this.gameObject, 0f, 1.5f);

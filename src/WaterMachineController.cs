@@ -30,7 +30,7 @@ public class WaterMachineController : FarmObject
             priceSell = PlayerPrefs.GetInt(gameObject.name + "sell");
             nameSell = PlayerPrefs.GetString(gameObject.name + "namesell");
             string[] splitPara = para.Trim().Split('@');
-            if (splitPara.Length > 0)
+            if (splitPara.Length > 1)
             {
                 transform.position = new Vector3(float.Parse(splitPara[0]), float.Parse(splitPara[1]), float.Parse(splitPara[2]));
                 currentPos = transform.position;
@@ -209,7 +209,7 @@ public class WaterMachineController : FarmObject
     private void OnApplicationQuit()
     {
         // The field order must match what Start parses: x@y@z@Index.
-        para = transform.position.x + "@" + transform.position.y + "@" + transform.position.z +"@"+Index;
+        para = currentPos.x + "@" + currentPos.y + "@" + currentPos.z +"@"+Index;
         PlayerPrefs.SetString(gameObject.name + "para", para);
         PlayerPrefs.SetInt(gameObject.name + "sell", priceSell);
         PlayerPrefs.SetString(gameObject.name + "namesell", nameSell);

@@ -109,6 +109,9 @@ public class FactoryTests
     {
         using Game game = WithMill();
         game.Do("tap feedmillFactory1", "drag chickenfeedproduct feedmillFactory1", "drag chickenfeedproduct feedmillFactory1");
+        game.Restart(() => DateTimeUtils.GetInstance().PutDateTime(DateTime.Now.AddMinutes(3), "totaltimefeedmillFactory1"));
+        Assert.Contains("feedmillFactory1 makes chickenfeedproduct 3m left ", game.Do("wait 1", "state"));
+        Assert.Single(GameController.gc.productList);
         game.Restart(() => Game.Expire("totaltimefeedmillFactory1"));
         string state = game.State();
         Assert.Contains("feedmillFactory1 makes - ", state);

@@ -108,6 +108,8 @@ public class FarmTests
         Assert.Contains("levelUp[levelUpClose]", state);
         game.Do("click levelUpClose");
         Assert.DoesNotContain("levelUp", game.State());
+        game.Restart(() => PlayerPrefs.SetInt("level", 32));
+        Assert.Contains("level 32 exp 1/17150", game.State());
     }
 
     [Fact]

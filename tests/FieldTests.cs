@@ -144,7 +144,7 @@ public class FieldTests
     public void MoveModePlacesObjectsOnFreeCellsAndKeepsThem()
     {
         using Game game = Game.Playing();
-        game.Do("click MoveBtn");
+        game.Do("click MoveBtn", "tap Store", "click storeClose");
         Assert.Equal("ShowMenu is not showing\n", game.Do("click ShowMenu"));
         game.Do("move field1 6,-2");
         Assert.Contains("field1 stage 3 wheat frame wheatfull at 6,-2", game.State());

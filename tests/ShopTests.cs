@@ -58,6 +58,12 @@ public class ShopTests
         Assert.Contains("bench1 xoay 0 at 7,-2.5", state);
         Assert.Contains("WaterMachine1 waters - at 8,-2", state);
         Assert.Equal("totaltimefeedmillFactory1", Game.Get<FactoryController>("feedmillFactory1").keyTotalTime);
+        game.Restart(() =>
+        {
+            PlayerPrefs.SetString("nameAllField", PlayerPrefs.GetString("nameAllField") + "field7#");
+            PlayerPrefs.SetString("nameAllWaterMachine", PlayerPrefs.GetString("nameAllWaterMachine") + "WaterMachine2#");
+        });
+        Assert.Contains("chickenCage2 stage 0 pets 0 at -6,-1", game.State());
     }
 
     [Fact]
