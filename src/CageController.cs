@@ -228,7 +228,7 @@ public class CageController : FarmObject
                     float dicWPS_Y = dy - dx;
                     // Cell back to world: (1, 2) gives (3, 0.5, 0.01). z follows dy - dx, so cells
                     // differ in depth by row.
-                    transform.position = new Vector3(dicWPS_X / 2, (dicWPS_Y / 2), (float) (dicWPS_Y) * 0.01f);
+                    transform.position = new Vector3(dicWPS_X / 2, dicWPS_Y / 2, dicWPS_Y * 0.01f);
                     TouchManager.instance.UpdateCamWhenDragObj(transform.position);
 
                 }

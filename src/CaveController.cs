@@ -56,12 +56,12 @@ public class CaveController : FarmObject {
 	IEnumerator delay(){
 		// The drop appears 0.5 s after the shovel animation starts.
 		yield return new WaitForSeconds (0.5f);
-		GameObject itemDrop = (GameObject)GameObject.Instantiate (GameController.gc.itemDropCollect);
-		itemDrop.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> ("Image/AllItem/" + ("halo"));
+		GameObject itemDrop = GameObject.Instantiate (GameController.gc.itemDropCollect);
+		itemDrop.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite> ("Image/AllItem/" + "halo");
 		// The timestamp keeps drop names unique across harvests.
 		itemDrop.name = "halo" + gameObject.name + System.DateTime.Now;
 		itemDrop.GetComponent<ItemDrop> ().MyParent = gameObject;
-		itemDrop.GetComponent<ItemDrop> ().nameOfproduct = ("halo");		
+		itemDrop.GetComponent<ItemDrop> ().nameOfproduct = "halo";		
 		GameController.gc.productList.Add (itemDrop);
 	}
 	

@@ -132,7 +132,7 @@ public class DecoreController : FarmObject {
 					}
 					float dicWPS_X = 2 * dx + 2 * dy;
 					float dicWPS_Y = dy - dx;
-					transform.position = new Vector3 (dicWPS_X / 2, (dicWPS_Y / 2), (float)(dicWPS_Y) * 0.01f);
+					transform.position = new Vector3 (dicWPS_X / 2, dicWPS_Y / 2, dicWPS_Y * 0.01f);
 					TouchManager.instance.UpdateCamWhenDragObj (transform.position);
 					
 				}

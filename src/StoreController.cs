@@ -91,7 +91,7 @@ public class StoreController : FarmObject
                         gameObject.transform.GetChild(0).GetComponent<PolygonCollider2D>().enabled = false;
                     }
                     isDrag = true;
-                    Vector2 p = (Vector2)mainCamera.ScreenToWorldPoint(Input.mousePosition);
+                    Vector2 p = mainCamera.ScreenToWorldPoint(Input.mousePosition);
                     int toarix = 0, toariy = 0;
                     // World point is turned into diamond grid indices with rounding away from
                     // zero, e.g. p=(3,0.5) gives x index 1 and y index 2.
