@@ -19,7 +19,7 @@ public class DateTimeUtils
     # endregion
     public String GetStringDateTime(float duration)
     {
-        TimeSpan timeSpan = TimeSpan.FromMinutes((double)duration);
+        TimeSpan timeSpan = TimeSpan.FromMinutes(duration);
 
         string dateText = string.Empty;
         string hourText = string.Empty;
@@ -69,11 +69,6 @@ public class DateTimeUtils
         if (key.Trim().Length > 3)
         {
             String[] array = key.Split('@');
-            string text = string.Empty;
-            for (int i = 0; i < array.Length; i++)
-            {
-                text = text + array[i] + "/";
-            }
             if (array.Length > 0)
             {
                 foreach (String element in array)

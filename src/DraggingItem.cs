@@ -298,7 +298,6 @@ public class DraggingItem : MonoBehaviour
             if (MyObject.GetComponent<CQController>().MyObject.name.Contains("field"))
             {
                 GameController.dragItem = true;
-                string nameF = string.Empty;
                 foreach (GameObject f in GameController.gc.fieldsList)
                 {
                     // The stage checked here is that of the object the menu opened on. Only fields

@@ -316,7 +316,7 @@ public class PetController : FarmObject
                 {
                     GameController.gc.notenoughfieldandpetGUI.GetComponent<NotEnoughFieldAndPet>().MyObject = gameObject;
                     GameController.gc.notenoughfieldandpetGUI.SetActive(true);
-                    GameController.gc.notenoughfieldandpetGUI.GetComponent<NotEnoughFieldAndPet>().displayImg.sprite = Resources.Load<Sprite>("Image/AllItem/" + nameOfFeed); ;
+                    GameController.gc.notenoughfieldandpetGUI.GetComponent<NotEnoughFieldAndPet>().displayImg.sprite = Resources.Load<Sprite>("Image/AllItem/" + nameOfFeed);
                     GameController.dragItem = false;
                 }                
             }
