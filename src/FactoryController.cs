@@ -311,8 +311,8 @@ public class FactoryController : FarmObject
         }
 
         // Field order here must match the parsing in InitFactory.
-        string String = (timeComplete) + "@" + stage + "@" + numberQuerry + "@" + tempNameProduct + "@" + tempTimeProduct + "@" + keyTotalTime + "@" + currentPos.x + "@" + currentPos.y + "@" + currentPos.z + "@" + Index;
-        PlayerPrefs.SetString(gameObject.name + "para", String);
+        string saveData = timeComplete + "@" + stage + "@" + numberQuerry + "@" + tempNameProduct + "@" + tempTimeProduct + "@" + keyTotalTime + "@" + currentPos.x + "@" + currentPos.y + "@" + currentPos.z + "@" + Index;
+        PlayerPrefs.SetString(gameObject.name + "para", saveData);
         PlayerPrefs.SetInt(gameObject.name + "sell", priceSell);
         PlayerPrefs.SetString(gameObject.name + "namesell", nameSell);
         print(gameObject.name + ":" + transform.position.x + "," + transform.position.y + "," + transform.position.z);
@@ -388,9 +388,8 @@ public class FactoryController : FarmObject
                 // The child collider is turned off during the drag and must be turned back on when
                 // the object is dropped.
                 gameObject.transform.GetChild(0).GetComponent<PolygonCollider2D>().enabled = true;
-                // isCan is presumably set elsewhere while placement is allowed. Dropping on a
-                // valid spot keeps the new position; otherwise the object snaps back to
-                // currentPos.
+                // isCan is set by FarmObject while placement is allowed. Dropping on a valid spot
+                // keeps the new position; otherwise the object snaps back to currentPos.
                 if (isCan)
                 {
                     isCan = false;
