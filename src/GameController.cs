@@ -294,7 +294,7 @@ public class GameController : MonoBehaviour
     {
         // The exp threshold is set before anything else so the exp bar has a divisor on the first
         // Update.
-        SetToTalExp();
+        SetTotalExp();
         InitField();
         InitFactory();
         InitCage();
@@ -451,18 +451,18 @@ public class GameController : MonoBehaviour
     }
     private void InitTree()
     {
-        string[] allNameField = PlayerPrefs.GetString("nameAllTree").Split('#');
+        string[] allNameTree = PlayerPrefs.GetString("nameAllTree").Split('#');
         GameObject[] treePrefabs = Resources.LoadAll<GameObject>("Prefab/Tree");
-        if (allNameField.Length > 0)
+        if (allNameTree.Length > 0)
         {
-            for (int i = 0; i < allNameField.Length - 1; i++)
+            for (int i = 0; i < allNameTree.Length - 1; i++)
             {
                 foreach (GameObject g in treePrefabs)
                 {
-                    if (allNameField[i].Contains(g.name))
+                    if (allNameTree[i].Contains(g.name))
                     {
                         GameObject tree = Instantiate(g);
-                        tree.name = allNameField[i];
+                        tree.name = allNameTree[i];
                         treesList.Add(tree);
                     }
                 }
@@ -471,19 +471,19 @@ public class GameController : MonoBehaviour
     }
     private void InitDecore()
     {
-        string[] allNameField = PlayerPrefs.GetString("nameAllDecore").Split('#');
+        string[] allNameDecore = PlayerPrefs.GetString("nameAllDecore").Split('#');
         GameObject[] decorePrefabs = Resources.LoadAll<GameObject>("Prefab/Decore");
-        if (allNameField.Length > 0)
+        if (allNameDecore.Length > 0)
         {
-            for (int i = 0; i < allNameField.Length - 1; i++)
+            for (int i = 0; i < allNameDecore.Length - 1; i++)
             {
                 foreach (GameObject g in decorePrefabs)
                 {
-                    if (allNameField[i].Contains(g.name))
+                    if (allNameDecore[i].Contains(g.name))
                     {
-                        GameObject tree = Instantiate(g);
-                        tree.name = allNameField[i];
-                        decoresList.Add(tree);
+                        GameObject decore = Instantiate(g);
+                        decore.name = allNameDecore[i];
+                        decoresList.Add(decore);
                     }
                 }
             }
@@ -540,7 +540,7 @@ public class GameController : MonoBehaviour
     /// Sets the exp needed to leave the current level. Any level outside 1 to 45 leaves totalExp at
     /// its previous value.
     /// </summary>
-    public void SetToTalExp()
+    public void SetTotalExp()
     {
         switch (PlayerPrefs.GetInt("level"))
         {
@@ -638,18 +638,18 @@ public class GameController : MonoBehaviour
     }
     void InitFactory()
     {
-        string[] allNameField = PlayerPrefs.GetString("nameAllFactory").Split('#');
-        GameObject[] fieldPrefabs = Resources.LoadAll<GameObject>("Prefab/Factory");
-        if (allNameField.Length > 0)
+        string[] allNameFactory = PlayerPrefs.GetString("nameAllFactory").Split('#');
+        GameObject[] factoryPrefabs = Resources.LoadAll<GameObject>("Prefab/Factory");
+        if (allNameFactory.Length > 0)
         {
-            for (int i = 0; i < allNameField.Length - 1; i++)
+            for (int i = 0; i < allNameFactory.Length - 1; i++)
             {
-                foreach(GameObject g in fieldPrefabs)
+                foreach(GameObject g in factoryPrefabs)
                 {
-                    if (allNameField[i].Contains(g.name))
+                    if (allNameFactory[i].Contains(g.name))
                     {
                         GameObject factory = Instantiate(g);
-                        factory.name = allNameField[i];
+                        factory.name = allNameFactory[i];
                         factory.GetComponent<FactoryController>().InitFactory();
                         factorysList.Add(factory);
                     }
@@ -676,15 +676,15 @@ public class GameController : MonoBehaviour
     } 
     void InitWaterMachine()
     {
-        string[] allNameField = PlayerPrefs.GetString("nameAllWaterMachine").Split('#');
-        if (allNameField.Length > 0)
+        string[] allNameWaterMachine = PlayerPrefs.GetString("nameAllWaterMachine").Split('#');
+        if (allNameWaterMachine.Length > 0)
         {
-            for (int i = 0; i < allNameField.Length - 1; i++)
+            for (int i = 0; i < allNameWaterMachine.Length - 1; i++)
             {
-                GameObject fieldPrefab = Resources.Load<GameObject>("Prefab/Field/WaterMachine");
-                GameObject field = Instantiate(fieldPrefab);
-                field.name = allNameField[i];
-                watermachineList.Add(field);
+                GameObject waterMachinePrefab = Resources.Load<GameObject>("Prefab/Field/WaterMachine");
+                GameObject waterMachine = Instantiate(waterMachinePrefab);
+                waterMachine.name = allNameWaterMachine[i];
+                watermachineList.Add(waterMachine);
             }
         }
     }
@@ -703,11 +703,11 @@ public class GameController : MonoBehaviour
         {
             if(int.Parse(rewa.GetAttribute("lv")) == PlayerPrefs.GetInt("level"))
             {
-                foreach (XmlElement diamon in rewa.SelectNodes("diamond"))
+                foreach (XmlElement diamond in rewa.SelectNodes("diamond"))
                 {
-                    if(diamon.InnerText.Length >0)
+                    if(diamond.InnerText.Length >0)
                     {
-                        PlayerPrefs.SetInt("diamond", PlayerPrefs.GetInt("diamond") + int.Parse(diamon.InnerText));
+                        PlayerPrefs.SetInt("diamond", PlayerPrefs.GetInt("diamond") + int.Parse(diamond.InnerText));
                     }
                 }
                 foreach (XmlElement gold in rewa.SelectNodes("gold"))
@@ -738,10 +738,10 @@ public class GameController : MonoBehaviour
                         }
                     }
                 }
-                foreach (XmlElement store in rewa.SelectNodes("barn"))
+                foreach (XmlElement barn in rewa.SelectNodes("barn"))
                 {
-                    string[] names = store.GetAttribute("name").Trim().Split('@');
-                    string[] numbers = store.InnerText.Trim().Split('@');
+                    string[] names = barn.GetAttribute("name").Trim().Split('@');
+                    string[] numbers = barn.InnerText.Trim().Split('@');
                     if (names.Length > 0)
                     {
                         for (int i = 0; i < names.Length; i++)
@@ -791,7 +791,7 @@ public class GameController : MonoBehaviour
             currentExp = remainingExp;
             // The threshold is recomputed before Reward runs, and both read the level that was
             // just incremented. So the reward given is the one for the level reached.
-            SetToTalExp();
+            SetTotalExp();
             Reward();
             levelUp.SetActive(true);
             SoundController.PlaySound(soundGame.levelup);
